@@ -99,6 +99,7 @@ namespace Termie
             Option.Log = Boolean.Parse(myIni.ReadValue("Option", "Log", Option.Log.ToString()));
             Option.StayOnTop = Boolean.Parse(myIni.ReadValue("Option", "StayOnTop", Option.StayOnTop.ToString()));
             Option.configFileName = myIni.ReadValue("Option", "ConfigFile", Option.configFileName);
+            Option.macrosFileName = myIni.ReadValue("Option", "MacrosFile", Option.macrosFileName);
             // The key name gives the unit as milliseconds, so the default of 200 is a 200 ms
             // delay.
             Option.tokenSendDelayTime = myIni.ReadValue("Option", "commandDelayTimeMS", Option.tokenSendDelayTime);
@@ -235,10 +236,14 @@ namespace Termie
                     }
                 }
             }
+            else
+            {
+                return;
+            }
 
-            // This write runs whether or not the dialog returned OK. If it was cancelled, the
-            // default file name set above is used. A failed delete returns before this point,
-            // after settings.ini has already been updated.
+            // This write runs only when the dialog returned OK; a cancel returns above and writes
+            // no macro file. A failed delete returns before this point, after settings.ini has
+            // already been updated.
             myIni = new IniFile(Termie.Settings.Option.macrosFileName);
             myIni.WriteValue("Macros", "Macro1", Macros.macro1);
             myIni.WriteValue("Macros", "Macro2", Macros.macro2);
@@ -270,8 +275,8 @@ namespace Termie
         }
 
         /// <summary>
-        /// Only macros 1 to 10, 101 to 110 and the combo list are loaded here. macro11 to macro13
-        /// keep whatever values they already hold.
+        /// Loads the fixed macros and the combo list. A key missing from the file leaves that macro
+        /// as it was.
         /// </summary>
         public static void ReadMacros(String filename)
         {
@@ -287,6 +292,9 @@ namespace Termie
             Macros.macro8 = myIni.ReadValue("Macros", "Macro8", Macros.macro8);
             Macros.macro9 = myIni.ReadValue("Macros", "Macro9", Macros.macro9);
             Macros.macro10 = myIni.ReadValue("Macros", "Macro10", Macros.macro10);
+            Macros.macro11 = myIni.ReadValue("Macros", "Macro11", Macros.macro11);
+            Macros.macro12 = myIni.ReadValue("Macros", "Macro12", Macros.macro12);
+            Macros.macro13 = myIni.ReadValue("Macros", "Macro13", Macros.macro13);
 
             // if this is from an old settings file leave the extended configs alone...
             Macros.macro101 = myIni.ReadValue("Macros", "Macro101", Macros.macro101);
