@@ -231,8 +231,8 @@ namespace Termie
                     catch
                     {
                         // When the old file cannot be deleted, the macro file is not written at
-                        // all. The settings.ini copy above is kept.
-                        return;
+                        // all and the caller gets the error. The settings.ini copy above is kept.
+                        throw;
                     }
                 }
             }
@@ -242,7 +242,7 @@ namespace Termie
             }
 
             // This write runs only when the dialog returned OK; a cancel returns above and writes
-            // no macro file. A failed delete returns before this point, after settings.ini has
+            // no macro file. A failed delete throws before this point, after settings.ini has
             // already been updated.
             myIni = new IniFile(Termie.Settings.Option.macrosFileName);
             myIni.WriteValue("Macros", "Macro1", Macros.macro1);
