@@ -35,7 +35,7 @@ namespace Termie
         public int ReadValue(String section, String key, int defaultValue)
         {
             int value;
-            return Int32.TryParse(ReadValue(section, key, (String)null), out value) ? value : defaultValue;
+            return Int32.TryParse(ReadValue(section, key, null), out value) ? value : defaultValue;
         }
 
         /// <summary>
