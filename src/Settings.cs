@@ -224,16 +224,9 @@ namespace Termie
                 // keys written below, with no leftover entries from earlier contents.
                 if (System.IO.File.Exists(Termie.Settings.Option.macrosFileName))
                 {
-                    try
-                    {
-                        System.IO.File.Delete(Termie.Settings.Option.macrosFileName);
-                    }
-                    catch
-                    {
-                        // When the old file cannot be deleted, the macro file is not written at
-                        // all and the caller gets the error. The settings.ini copy above is kept.
-                        throw;
-                    }
+                    // When the old file cannot be deleted, the macro file is not written at
+                    // all and the caller gets the error. The settings.ini copy above is kept.
+                    System.IO.File.Delete(Termie.Settings.Option.macrosFileName);
                 }
             }
             else
