@@ -193,10 +193,10 @@ namespace Termie.Tests
         {
             IniFile myIni = new IniFile(path);
             myIni.WriteValue("ComboMacro", "Macro0", "*A");
-            myIni.WriteValue("ComboMacro", "Macro0", (String)null);
-            myIni.WriteValue("ComboMacro", "Macro1", (String)null);
+            myIni.WriteValue("ComboMacro", "Macro0", null);
+            myIni.WriteValue("ComboMacro", "Macro1", null);
 
-            Assert.Null(myIni.ReadValue("ComboMacro", "Macro0", (String)null));
+            Assert.Null(myIni.ReadValue("ComboMacro", "Macro0", null));
             Assert.Equal("[ComboMacro]\r\n", File.ReadAllText(path));
         }
 
